@@ -20,8 +20,7 @@ namespace sDSrecodingCUI
 	{
         /// <summary>
         /// Options are matched case-insensitively. Every option consumes its own tokens by
-        /// advancing ii itself, so the loop header's increment skips one more token after each
-        /// option.
+        /// advancing ii itself.
         /// </summary>
         static void Main(string[] args)
         {
@@ -40,15 +39,14 @@ namespace sDSrecodingCUI
             MovieType mt = DirectShowRecording.DefaultType;
             bool useCSC = false;
             bool useMJPG = false;
-            for (int ii = 0; ii < args.Length; ii++)
+            for (int ii = 0; ii < args.Length; )
             {
                 string work = args[ii].ToLower();
                 switch (work)
                 {
                     case "-list":
                         isListing = true;
-                        // Flags take no value, so this extra step plus the loop increment skips
-                        // the token that follows the flag.
+                        // Flags take no value, so this step consumes the flag only.
                         ii++;
                         break;
                     case "-preview":
@@ -76,7 +74,7 @@ namespace sDSrecodingCUI
                         ii++;
                         if (ii >= args.Length) break;
                         // IntArgs steps ii past the number only when it parses, so a bad number is
-                        // skipped by the loop increment alone.
+                        // read next as a parameter of its own.
                         IntArgs(args[ii],ref ii,ref pHeight);
                         break;
                     case "-previewwidth":
@@ -123,7 +121,7 @@ namespace sDSrecodingCUI
                         ii++;
                         if (ii >= args.Length) break;
                         // An unrecognised type name leaves mt unchanged and does not advance ii,
-                        // so with the loop increment only that name is consumed.
+                        // so it is read next as a parameter of its own.
                         switch (args[ii].ToLower())
                         {
                             case "msvideo":
@@ -155,8 +153,7 @@ namespace sDSrecodingCUI
                                 break;
                         }
                         break;
-                    // The token after an unknown parameter is skipped as well, because of this
-                    // step and the loop increment.
+                    // An unknown parameter consumes itself only.
                     default:
                         Console.Error.WriteLine("unknown parameter: " + args[ii]);
                         ii++;
