@@ -404,6 +404,10 @@ namespace sDSrecodingCUI {
 						IsErrorColorSpaceConverter = false;
 						hr = Start(!IsUseColorSpaceConverter, ref IsErrorColorSpaceConverter);
 						DsError.ThrowExceptionForHR(hr);
+					} else if (IsStop == false) {
+						// An exception before the recording has ended, such as from a filter
+						// that is not installed, is a failure too and is thrown on.
+						throw;
 					} else {
 						DsError.ThrowExceptionForHR(hr);
 					}
@@ -430,7 +434,8 @@ namespace sDSrecodingCUI {
 				captureFilterAudio = null;
 			}
 			if (graphBuilder != null) {
-				Marshal.ReleaseComObject(graphBuilder);
+				// Only the reference is dropped here. The graph itself is released by the next
+				// Start.
 				graphBuilder = null;
 			}
 
@@ -473,9 +478,11 @@ namespace sDSrecodingCUI {
 			IFileSinkFilter2 fileWriter = null;
 			AMMediaType videoMT = null;
 			AMMediaType audioMT = null;
-			// With vix_mp4 and no explicit choice, the video media index becomes -1. This changes
-			// the field itself, so the setting carries over into later calls.
-			if ((videoMediaIndex == -2) && (movieType == MovieType.vix_mp4)) {
+			// With vix_mp4 and no explicit choice, the video media index becomes -1, so the
+			// compressor is probed from the capture pin. With MJPG that pin feeds MJPG instead, and
+			// the index stays -2. This changes the field itself, so the setting carries over into
+			// later calls.
+			if ((videoMediaIndex == -2) && (movieType == MovieType.vix_mp4) && (IsUseMJPG == false)) {
 				videoMediaIndex = -1;
 			}
 			// -2 means the type is found by a normal graph connect and then read back into this
@@ -522,15 +529,15 @@ namespace sDSrecodingCUI {
 					_hr = graphBuilder.AddFilter(FilterCompressVideo, CompressVideoString);
 					if (_hr != 0) return _hr;
 
+					// Mux add FilterGraph
+					muxMp4 = GetFilter(MuxMp4, FilterCategory.LegacyAmFilterCategory);
+					_hr = graphBuilder.AddFilter(muxMp4, MuxMp4);
+					if (_hr != 0) return _hr;
+
 					if (captureFilterAudio != null) {
 						// Audio Compress add FilterGraph
 						FilterCompressAudio = GetFilter(CompressMp4Audio, FilterCategory.AudioCompressorCategory);
 						_hr = graphBuilder.AddFilter(FilterCompressAudio, CompressAudioString);
-						if (_hr != 0) return _hr;
-
-						// Mux add FilterGraph
-						muxMp4 = GetFilter(MuxMp4, FilterCategory.LegacyAmFilterCategory);
-						_hr = graphBuilder.AddFilter(muxMp4, MuxMp4);
 						if (_hr != 0) return _hr;
 					}
 					break;

@@ -28,14 +28,15 @@ namespace sDSrecodingCUI.Tests {
 		[InlineData("MSVideo", "Video Capture Device > Video Compression > AVI Mux > File writer", "Sound Capture Device > Sound Compression > AVI Mux > File writer")]
 		[InlineData("ASF", "Sound Capture Device > WMV File Writer", "Video Capture Device > WMV File Writer")]
 		[InlineData("MP4", "Video Capture Device > Video Compression > 3ivx MPEG-4 Media Muxer > File writer", "Sound Capture Device > Sound Compression > 3ivx MPEG-4 Media Muxer > File writer")]
+		[InlineData("MP4", "Video Capture Device > Video Compression > 3ivx MPEG-4 Media Muxer > File writer", null)]
 		[InlineData("MPEG1", "Video Capture Device > Video Compression > Roxio MPEG1 Muxer > ROXIO MPEG Writer", "Sound Capture Device > Sound Compression > Roxio MPEG1 Muxer > ROXIO MPEG Writer")]
 		[InlineData("WebM", "Video Capture Device > Video Compression > WebM Muxer Filter > File writer", "Sound Capture Device > Microsoft MPEG-2 Audio Encoder > Microsoft DTV-DVD Audio Decoder > Sound Compression > WebM Muxer Filter > File writer")]
 		[InlineData("WebMX", "Video Capture Device > Video Compression > WebM Muxer Filter > File writer", "Sound Capture Device > Sound Compression > WebM Muxer Filter > File writer")]
 		public void Record_EachType_WritesTheFileThroughItsFilters(string type, string videoPath, string audioPath) {
-			Run(null, "-File out.bin -vIndex 0 -aIndex 0 -Type " + type + " -RecordingTime 1");
+			Run(null, "-File out.bin -vIndex 0 " + (audioPath == null ? "" : "-aIndex 0 ") + "-Type " + type + " -RecordingTime 1");
 
 			Assert.Equal(0, exitCode);
-			Assert.Equal(new[] { videoPath, audioPath }, Written("out.bin"));
+			Assert.Equal(new[] { videoPath, audioPath }.Where(p => p != null), Written("out.bin"));
 			Assert.Contains("Video is (", stdout);
 			Assert.Contains("Recording Time is 00:00:01", stderr);
 		}

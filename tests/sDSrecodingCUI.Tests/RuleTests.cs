@@ -42,12 +42,21 @@ namespace sDSrecodingCUI.Tests {
 			Assert.Contains("Audio is 1Cannel,16Bit,22050Hz", stdout);
 		}
 
-		[Fact]
-		public void Options_UseMJPGInFrontPutsTheDecompressorInThePath() {
-			Run(null, "-useMJPG -File out.avi -vIndex 0 -Type MSVideo -RecordingTime 1");
+		[Theory]
+		[InlineData("MSVideo", "AVI Mux")]
+		[InlineData("MP4", "3ivx MPEG-4 Media Muxer")]
+		public void Options_UseMJPGInFrontPutsTheDecompressorInThePath(string type, string mux) {
+			Run(null, "-useMJPG -File out.bin -vIndex 0 -Type " + type + " -RecordingTime 1");
 
 			Assert.Contains("Video is (MJPG) 30frame/sec,Color=24,1280x720", stdout);
-			Assert.Equal(new[] { "Video Capture Device > MJPEG Decompressor > Video Compression > AVI Mux > File writer" }, Written("out.avi"));
+			Assert.Equal(new[] { "Video Capture Device > MJPEG Decompressor > Video Compression > " + mux + " > File writer" }, Written("out.bin"));
+		}
+
+		[Fact]
+		public void Start_AFilterMissingBeforeTheRecordingIsThrownOn() {
+			Assert.Throws<NullReferenceException>(() => Start("-File out.avi -vIndex 0 -Type MSVideo -RecordingTime 1",
+				() => DsDevice.Installed[FilterCategory.LegacyAmFilterCategory].RemoveAll(d => d.Name == "File writer")));
+			Assert.False(File.Exists(Path.Combine(dir, "out.avi")));
 		}
 
 		[Fact]
