@@ -434,8 +434,7 @@ namespace sDSrecodingCUI {
 				captureFilterAudio = null;
 			}
 			if (graphBuilder != null) {
-				// Only the reference is dropped here. The graph itself is released by the next
-				// Start.
+				Marshal.ReleaseComObject(graphBuilder);
 				graphBuilder = null;
 			}
 
@@ -1302,8 +1301,7 @@ namespace sDSrecodingCUI {
 
 				DsError.ThrowExceptionForHR(hr);
 
-				// Only the reference is dropped here. The graph itself is released by the next
-				// Start.
+				Marshal.ReleaseComObject(graphBuilder);
 				graphBuilder = null;
 				if (captureFilter != null) {
 					Marshal.ReleaseComObject(captureFilter);
