@@ -249,13 +249,13 @@ namespace sDSrecodingCUI {
 		/// Prints OK or NG for each filter name and then one line that summarises the group. The
 		/// group is "good" only if every filter in it can be created.
 		/// </summary>
-		private void ListingFilter(string typeName, Dictionary<string, Guid> hako) {
+		private void ListingFilter(string typeName, Dictionary<string, Guid> filters) {
 			IBaseFilter filter;
 			string all = "good";
 			Console.WriteLine("");
-			foreach (string key in hako.Keys) {
+			foreach (string key in filters.Keys) {
 				filter = null;
-				filter = GetFilter(key, hako[key]);
+				filter = GetFilter(key, filters[key]);
 				if (filter == null) {
 					Console.WriteLine("NG: " + key);
 					all = "bad";
@@ -279,48 +279,48 @@ namespace sDSrecodingCUI {
 
 			ListingMain("Audio Capture Device is:", FilterCategory.AudioInputDevice, CaptureString, captureGraphBuilder);
 
-			Dictionary<string, Guid> HAKO = new Dictionary<string, Guid>();
+			Dictionary<string, Guid> filters = new Dictionary<string, Guid>();
 
 			// One dictionary is reused for each group. It is cleared before each group because Add
 			// throws on a duplicate key, and CompressAVI appears in several groups.
-			HAKO.Add(CompressMSVide1, FilterCategory.VideoCompressorCategory);
-			HAKO.Add(CompressMSADPCM, FilterCategory.AudioCompressorCategory);
-			HAKO.Add(CompressMJPEG, FilterCategory.LegacyAmFilterCategory);
-			ListingFilter("MSVideoType", HAKO);
+			filters.Add(CompressMSVide1, FilterCategory.VideoCompressorCategory);
+			filters.Add(CompressMSADPCM, FilterCategory.AudioCompressorCategory);
+			filters.Add(CompressMJPEG, FilterCategory.LegacyAmFilterCategory);
+			ListingFilter("MSVideoType", filters);
 
-			HAKO.Clear();
-			HAKO.Add(CompressAVI, FilterCategory.LegacyAmFilterCategory);
-			ListingFilter("ASF-Type", HAKO);
+			filters.Clear();
+			filters.Add(CompressAVI, FilterCategory.LegacyAmFilterCategory);
+			ListingFilter("ASF-Type", filters);
 
-			HAKO.Clear();
-			HAKO.Add(CompressMp4Video, FilterCategory.LegacyAmFilterCategory);
-			HAKO.Add(CompressMp4Audio, FilterCategory.LegacyAmFilterCategory);
-			HAKO.Add(MuxMp4, FilterCategory.LegacyAmFilterCategory);
-			HAKO.Add(CompressAVI, FilterCategory.LegacyAmFilterCategory);
-			ListingFilter("3ivx MP4 Type", HAKO);
+			filters.Clear();
+			filters.Add(CompressMp4Video, FilterCategory.LegacyAmFilterCategory);
+			filters.Add(CompressMp4Audio, FilterCategory.LegacyAmFilterCategory);
+			filters.Add(MuxMp4, FilterCategory.LegacyAmFilterCategory);
+			filters.Add(CompressAVI, FilterCategory.LegacyAmFilterCategory);
+			ListingFilter("3ivx MP4 Type", filters);
 
-			HAKO.Clear();
-			HAKO.Add(CompressMpeg1Audio, FilterCategory.LegacyAmFilterCategory);
-			HAKO.Add(CompressMpeg1Video, FilterCategory.LegacyAmFilterCategory);
-			HAKO.Add(MuxMpeg1, FilterCategory.LegacyAmFilterCategory);
-			HAKO.Add(WriterMpeg1, FilterCategory.LegacyAmFilterCategory);
-			ListingFilter("Roxio Mpeg-1 Type", HAKO);
+			filters.Clear();
+			filters.Add(CompressMpeg1Audio, FilterCategory.LegacyAmFilterCategory);
+			filters.Add(CompressMpeg1Video, FilterCategory.LegacyAmFilterCategory);
+			filters.Add(MuxMpeg1, FilterCategory.LegacyAmFilterCategory);
+			filters.Add(WriterMpeg1, FilterCategory.LegacyAmFilterCategory);
+			ListingFilter("Roxio Mpeg-1 Type", filters);
 
-			HAKO.Clear();
-			HAKO.Add(CompressVP8, FilterCategory.LegacyAmFilterCategory);
-			HAKO.Add(MuxWebM, FilterCategory.LegacyAmFilterCategory);
-			HAKO.Add(CompressWebMVorbis, FilterCategory.AudioCompressorCategory);
-			HAKO.Add(CompressMpeg2Audio, FilterCategory.LegacyAmFilterCategory);
-			HAKO.Add(CompressDTVDVDAudio, FilterCategory.LegacyAmFilterCategory);
-			HAKO.Add(CompressAVI, FilterCategory.LegacyAmFilterCategory);
-			ListingFilter("WebM Type", HAKO);
+			filters.Clear();
+			filters.Add(CompressVP8, FilterCategory.LegacyAmFilterCategory);
+			filters.Add(MuxWebM, FilterCategory.LegacyAmFilterCategory);
+			filters.Add(CompressWebMVorbis, FilterCategory.AudioCompressorCategory);
+			filters.Add(CompressMpeg2Audio, FilterCategory.LegacyAmFilterCategory);
+			filters.Add(CompressDTVDVDAudio, FilterCategory.LegacyAmFilterCategory);
+			filters.Add(CompressAVI, FilterCategory.LegacyAmFilterCategory);
+			ListingFilter("WebM Type", filters);
 
-			HAKO.Clear();
-			HAKO.Add(CompressVP8, FilterCategory.LegacyAmFilterCategory);
-			HAKO.Add(CompressXiphVorbis, FilterCategory.LegacyAmFilterCategory);
-			HAKO.Add(MuxWebM, FilterCategory.LegacyAmFilterCategory);
-			HAKO.Add(CompressAVI, FilterCategory.LegacyAmFilterCategory);
-			ListingFilter("WebM Xiph Type", HAKO);
+			filters.Clear();
+			filters.Add(CompressVP8, FilterCategory.LegacyAmFilterCategory);
+			filters.Add(CompressXiphVorbis, FilterCategory.LegacyAmFilterCategory);
+			filters.Add(MuxWebM, FilterCategory.LegacyAmFilterCategory);
+			filters.Add(CompressAVI, FilterCategory.LegacyAmFilterCategory);
+			ListingFilter("WebM Xiph Type", filters);
 		}
 		#endregion Listing()
 		#endregion Filter, Capture Device Listing Code
@@ -463,7 +463,7 @@ namespace sDSrecodingCUI {
 			IBaseFilter MJPG = null;
 			IBaseFilter FilterCompressAudio = null;
 			IBaseFilter muxAVI = null;
-			IBaseFilter demuxAViDecompressor = null; 
+			IBaseFilter aviDecompressor = null; 
 			IBaseFilter muxMp4 = null;
 			IBaseFilter muxWebM = null;
 			IBaseFilter vp8 = null;
@@ -622,8 +622,8 @@ namespace sDSrecodingCUI {
 							case MovieType.webm:
 							case MovieType.webm_xiph:
 							case MovieType.roxio_mpeg1:
-								demuxAViDecompressor = GetFilter(CompressAVI, FilterCategory.LegacyAmFilterCategory);
-								_hr = graphBuilder.AddFilter(demuxAViDecompressor, CompressAVI);
+								aviDecompressor = GetFilter(CompressAVI, FilterCategory.LegacyAmFilterCategory);
+								_hr = graphBuilder.AddFilter(aviDecompressor, CompressAVI);
 								if (_hr != 0) return _hr;
 								break;
 						}
@@ -718,10 +718,10 @@ namespace sDSrecodingCUI {
 							}
 							if (_hr != 0) return _hr;
 
-							_hr = PinConnect(captureGraphBuilder, SmartTee, demuxAViDecompressor, PreviewString, "");
+							_hr = PinConnect(captureGraphBuilder, SmartTee, aviDecompressor, PreviewString, "");
 							if (_hr != 0) return _hr;
 
-							_hr = PinConnect(captureGraphBuilder, demuxAViDecompressor, VideoRenderer, "", "");
+							_hr = PinConnect(captureGraphBuilder, aviDecompressor, VideoRenderer, "", "");
 							if (_hr != 0) return _hr;
 						}
 						break;
@@ -745,10 +745,10 @@ namespace sDSrecodingCUI {
 							_hr = PinConnect(captureGraphBuilder, SmartTee, FilterCompressVideo, CaptureString, "");
 							if (_hr != 0) return _hr;
 
-							_hr = PinConnect(captureGraphBuilder, SmartTee, demuxAViDecompressor, PreviewString, "");
+							_hr = PinConnect(captureGraphBuilder, SmartTee, aviDecompressor, PreviewString, "");
 							if (_hr != 0) return _hr;
 
-							_hr = PinConnect(captureGraphBuilder, demuxAViDecompressor, VideoRenderer, "", "");
+							_hr = PinConnect(captureGraphBuilder, aviDecompressor, VideoRenderer, "", "");
 							if (_hr != 0) return _hr;
 						} else {
 							if (IsUseMJPG == true) {
@@ -776,10 +776,10 @@ namespace sDSrecodingCUI {
 							_hr = PinConnect(captureGraphBuilder, SmartTee, VideoMpeg1Encoder, CaptureString, "");
 							if (_hr != 0) return _hr;
 
-							_hr = PinConnect(captureGraphBuilder, SmartTee, demuxAViDecompressor, PreviewString, "");
+							_hr = PinConnect(captureGraphBuilder, SmartTee, aviDecompressor, PreviewString, "");
 							if (_hr != 0) return _hr;
 
-							_hr = PinConnect(captureGraphBuilder, demuxAViDecompressor, VideoRenderer, "", "");
+							_hr = PinConnect(captureGraphBuilder, aviDecompressor, VideoRenderer, "", "");
 							if (_hr != 0) return _hr;
 						} else {
 							if (IsUseMJPG == true) {
@@ -803,10 +803,10 @@ namespace sDSrecodingCUI {
 							}
 							if (_hr != 0) return _hr;
 
-							_hr = PinConnect(captureGraphBuilder, SmartTee, demuxAViDecompressor, PreviewString, "");
+							_hr = PinConnect(captureGraphBuilder, SmartTee, aviDecompressor, PreviewString, "");
 							if (_hr != 0) return _hr;
 
-							_hr = PinConnect(captureGraphBuilder, demuxAViDecompressor, VideoRenderer, "", "");
+							_hr = PinConnect(captureGraphBuilder, aviDecompressor, VideoRenderer, "", "");
 							if (_hr != 0) return _hr;
 
 							_hr = PinConnect(captureGraphBuilder, SmartTee, vp8, CaptureString, "");
@@ -919,8 +919,8 @@ namespace sDSrecodingCUI {
 						break;
 					case MovieType.asf:
 						// FileWriter add FilterGraph
-						IBaseFilter hoge = GetFilter("WM ASF Writer", FilterCategory.LegacyAmFilterCategory);
-						fileWriter = (IFileSinkFilter2)hoge;
+						IBaseFilter asfWriter = GetFilter("WM ASF Writer", FilterCategory.LegacyAmFilterCategory);
+						fileWriter = (IFileSinkFilter2)asfWriter;
 
 						AMMediaType av = new AMMediaType();
 						av.majorType = MediaType.Null;
@@ -928,24 +928,24 @@ namespace sDSrecodingCUI {
 						_hr = fileWriter.SetFileName(outputFile, av);
 						if (_hr != 0) return _hr;
 
-						_hr = graphBuilder.AddFilter(hoge, "WMV File Writer");
+						_hr = graphBuilder.AddFilter(asfWriter, "WMV File Writer");
 						if (_hr != 0) return _hr;
 
 						// The ASF writer takes raw audio and video on its named input pins, so no
 						// compressors are used for this type.
 						if (captureFilterAudio != null) {
-							_hr = PinConnect(captureGraphBuilder, captureFilterAudio, hoge, CaptureString, "Audio Input 01", audioMediaIndex, ref audioMT);
+							_hr = PinConnect(captureGraphBuilder, captureFilterAudio, asfWriter, CaptureString, "Audio Input 01", audioMediaIndex, ref audioMT);
 							if (_hr != 0) return _hr;
 						}
 
 						if (IsPreview == true) {
-							_hr = PinConnect(captureGraphBuilder, SmartTee, hoge, CaptureString, "Video Input 01");
+							_hr = PinConnect(captureGraphBuilder, SmartTee, asfWriter, CaptureString, "Video Input 01");
 							if (_hr != 0) return _hr;
 						} else {
 							if (IsUseMJPG == true) {
-								_hr = PinConnect(captureGraphBuilder, MJPG, hoge, "", "Video Input 01");
+								_hr = PinConnect(captureGraphBuilder, MJPG, asfWriter, "", "Video Input 01");
 							} else {
-								_hr = PinConnect(captureGraphBuilder, captureFilter, hoge, "", "Video Input 01", videoMediaIndex, ref videoMT);
+								_hr = PinConnect(captureGraphBuilder, captureFilter, asfWriter, "", "Video Input 01", videoMediaIndex, ref videoMT);
 							}
 							if (_hr != 0) return _hr;
 						}
@@ -954,12 +954,12 @@ namespace sDSrecodingCUI {
 
 				// Prints the negotiated formats. Audio is printed only when an audio device index
 				// was given.
-				string Record = GetMediaTypeStr(videoMT);
-				Console.WriteLine("Video is (" + (dsCommon.MediaTypeStr(videoMT.subType)) + ") " + Record.Replace(" ", ""));
-				string Preview = "";
+				string videoInfo = GetMediaTypeStr(videoMT);
+				Console.WriteLine("Video is (" + (dsCommon.MediaTypeStr(videoMT.subType)) + ") " + videoInfo.Replace(" ", ""));
+				string audioInfo = "";
 				if (-1 < audioIndex) {
-					Preview = GetMediaTypeStr(audioMT);
-					Console.WriteLine("Audio is " + Preview.Replace(" ", ""));
+					audioInfo = GetMediaTypeStr(audioMT);
+					Console.WriteLine("Audio is " + audioInfo.Replace(" ", ""));
 				}
 
 				if (IsPreview == true) {
@@ -975,7 +975,7 @@ namespace sDSrecodingCUI {
 					if (_hr != 0) return _hr;
 					form.EqualSize();
 
-					form.SetCaptureInfo(Record, Preview);
+					form.SetCaptureInfo(videoInfo, audioInfo);
 
 					form.MaxCount = RecodingTime;
 

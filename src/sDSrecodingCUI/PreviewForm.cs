@@ -69,12 +69,12 @@ namespace sDSrecodingCUI {
 		}
 
 		/// <summary>Shows the recorded formats; audio only with an audio device.</summary>
-		/// <param name="record">video format</param>
-		/// <param name="preview">audio format</param>
-		public void SetCaptureInfo(string record, string preview) {
-			captureInfo = "Video: " + record;
+		/// <param name="video">video format</param>
+		/// <param name="audio">audio format</param>
+		public void SetCaptureInfo(string video, string audio) {
+			captureInfo = "Video: " + video;
 			if (-1 < audioIndex) {
-				captureInfo += "\nAudio: " + preview;
+				captureInfo += "\nAudio: " + audio;
 			}
 			ShowInfo();
 		}

@@ -368,10 +368,10 @@ namespace sDSrecodingCUI
                 // Only reached when no library constant matched, because these checks sit in the
                 // final else of the chain. Adding a constant above with the same value makes it
                 // win and hides the string below.
-                Guid guidAAC = new Guid("000000ff-0000-0010-8000-00aa00389b71");
+                Guid guid = new Guid("000000ff-0000-0010-8000-00aa00389b71");
                 // Guid equality compares the full 128-bit value, so Equals here behaves the same
                 // as the == used in the chain above.
-                if (mediaType.Equals(guidAAC))
+                if (mediaType.Equals(guid))
                 {
                     // The label is fixed text chosen here, not a name from the library, so it does
                     // not follow the constant-name style of the other results.
@@ -382,8 +382,8 @@ namespace sDSrecodingCUI
                 // else-if. This is harmless only because the four values all differ, so at most
                 // one block can assign rv. A duplicate value would let the later block overwrite
                 // the earlier label.
-                guidAAC = new Guid("3447504D-0000-0010-8000-00AA00389B71");
-                if (mediaType.Equals(guidAAC))
+                guid = new Guid("3447504D-0000-0010-8000-00AA00389B71");
+                if (mediaType.Equals(guid))
                 {
                     // This and the next identifier both map to the same label, so a caller cannot
                     // tell them apart from the returned string.
@@ -392,8 +392,8 @@ namespace sDSrecodingCUI
 
                 // Compared independently of the previous block. A match here replaces nothing,
                 // because the previous value cannot also have matched.
-                guidAAC = new Guid("3467706D-0000-0010-8000-00AA00389B71");
-                if (mediaType.Equals(guidAAC))
+                guid = new Guid("3467706D-0000-0010-8000-00AA00389B71");
+                if (mediaType.Equals(guid))
                 {
                     rv = "Microsoft MPEG4 ver1";
                 }
@@ -401,8 +401,8 @@ namespace sDSrecodingCUI
                 // Last explicit identifier. Since these blocks do not stop at the first hit, any
                 // block added below this one takes priority over all the blocks above it whenever
                 // values repeat.
-                guidAAC = new Guid("3334504D-0000-0010-8000-00AA00389B71");
-                if (mediaType.Equals(guidAAC))
+                guid = new Guid("3334504D-0000-0010-8000-00AA00389B71");
+                if (mediaType.Equals(guid))
                 {
                     rv = "Microsoft MPEG4 ver3";
                 }
