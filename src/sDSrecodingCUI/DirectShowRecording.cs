@@ -254,7 +254,6 @@ namespace sDSrecodingCUI {
 			string all = "good";
 			Console.WriteLine("");
 			foreach (string key in filters.Keys) {
-				filter = null;
 				filter = GetFilter(key, filters[key]);
 				if (filter == null) {
 					Console.WriteLine("NG: " + key);
@@ -869,7 +868,7 @@ namespace sDSrecodingCUI {
 						// the mux.
 						filevideoMT.majorType = MediaType.Null;
 						filevideoMT.subType = MediaSubType.Null;
-						_hr = fileWriter.SetFileName(outputFile, (AMMediaType)filevideoMT);
+						_hr = fileWriter.SetFileName(outputFile, filevideoMT);
 						if (_hr != 0) return _hr;
 
 						_hr = graphBuilder.AddFilter((IBaseFilter)fileWriter, FileWriterString);
@@ -908,7 +907,7 @@ namespace sDSrecodingCUI {
 						AMMediaType rmt = mType[0];
 						filevideoMT.majorType = rmt.majorType;
 						filevideoMT.subType = rmt.subType;
-						_hr = fileWriterMpeg1.SetFileName(outputFile, (AMMediaType)filevideoMT);
+						_hr = fileWriterMpeg1.SetFileName(outputFile, filevideoMT);
 						if (_hr != 0) return _hr;
 
 						_hr = graphBuilder.AddFilter((IBaseFilter)fileWriterMpeg1, WriterMpeg1);
@@ -1296,8 +1295,7 @@ namespace sDSrecodingCUI {
 		public void Stop() {
 			if (graphBuilder != null) {
 				// stop the filter graph
-				int hr = 0;
-				hr = ((IMediaControl)graphBuilder).Stop();
+				int hr = ((IMediaControl)graphBuilder).Stop();
 
 				DsError.ThrowExceptionForHR(hr);
 

@@ -194,10 +194,8 @@ namespace sDSrecodingCUI
                     ma.movieType = mt;
                     ma.IsUseColorSpaceConverter = useCSC;
                     ma.IsUseMJPG = useMJPG;
-                    int exitCode;
-                    exitCode = ma.Start();
                     // The result of Start becomes the process exit code, so scripts can test it.
-                    Environment.ExitCode = exitCode;
+                    Environment.ExitCode = ma.Start();
                     return;
                 }
             }
@@ -225,8 +223,7 @@ namespace sDSrecodingCUI
             {
                 // int.Parse throws on text that is not a number or does not fit in an int; both
                 // cases end in the catch.
-                int ii = int.Parse(str);
-                ansInt = ii;
+                ansInt = int.Parse(str);
                 index++;
                 return;
             }

@@ -13,11 +13,9 @@ namespace belvolio.Common
 	{
 		public static string ToStr()
 		{
-			string workStr = "";
 			String[] workA = ToStrMain();
-			workStr = workA[0] + " ver." + workA[2] + " (Compiled ver." + workA[3] +
+			return workA[0] + " ver." + workA[2] + " (Compiled ver." + workA[3] +
 						"/Run ver." + workA[4] + "{" + workA[5] + "})";
-			return workStr; 
 		}
 
 		/// <summary>
