@@ -194,11 +194,9 @@ namespace sDSrecodingCUI {
 		#region Media Type String
 		/// <summary>Media Type String</summary>
 		private string GetMediaTypeStr(AMMediaType mType) {
-			object o;
 			string ret = "";
 			if (mType.majorType == MediaType.Video) {
-				o = Marshal.PtrToStructure(mType.formatPtr, typeof(VideoInfoHeader));
-				VideoInfoHeader pVih = (VideoInfoHeader)o;
+				VideoInfoHeader pVih = (VideoInfoHeader)Marshal.PtrToStructure(mType.formatPtr, typeof(VideoInfoHeader));
 				// Bits per frame, for example 24 bit * 640 * 480 = 7,372,800.
 				int c = pVih.BmiHeader.BitCount * pVih.BmiHeader.Width * pVih.BmiHeader.Height;
 				int ss = 0;
@@ -212,8 +210,7 @@ namespace sDSrecodingCUI {
 			} else if (mType.majorType == MediaType.Audio) {
 				// Audio format blocks are read as WaveFormatEx. Any other major type gives an
 				// empty string.
-				o = Marshal.PtrToStructure(mType.formatPtr, typeof(WaveFormatEx));
-				WaveFormatEx pWvh = (WaveFormatEx)o;
+				WaveFormatEx pWvh = (WaveFormatEx)Marshal.PtrToStructure(mType.formatPtr, typeof(WaveFormatEx));
 				ret = pWvh.nChannels + "Cannel, " + pWvh.wBitsPerSample.ToString().PadLeft(2) + "Bit, " + pWvh.nSamplesPerSec.ToString().PadLeft(6) + "Hz";
 			}
 			return ret;
@@ -1063,16 +1060,11 @@ namespace sDSrecodingCUI {
 		/// <summary>FilterGraph object create</summary>
 		/// <returns>ICaptureGraphBuilder2 object</returns>
 		private ICaptureGraphBuilder2 GetCaptureGraphBuilder2() {
-			ICaptureGraphBuilder2 ret;
-
 			FilterGraph Graph = new FilterGraph();
 			// Set the preferred interface to IGraphBuilder
 			graphBuilder = (IGraphBuilder)Graph;
 
-			CaptureGraphBuilder2 CaptureBuilder_ = new CaptureGraphBuilder2();
-			ret = (ICaptureGraphBuilder2)CaptureBuilder_;
-
-			return ret;
+			return (ICaptureGraphBuilder2)new CaptureGraphBuilder2();
 		}
 		#endregion FilterGraph
 
